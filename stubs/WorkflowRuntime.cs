@@ -1,0 +1,63 @@
+// Stand-in for Windows Workflow Foundation 3's runtime: only the members that MVDataService and its
+// example call. It runs no workflows; it holds services and hands them out.
+using System;
+using System.Collections.Generic;
+using System.Workflow.Activities;
+
+namespace System.Workflow.Runtime
+{
+    public class WorkflowRuntime
+    {
+        private readonly List<object> _services = new List<object>();
+
+        public void AddService(object service)
+        {
+            _services.Add(service);
+        }
+
+        /// <summary>
+        /// Returns the first added service of the type or, as a workflow finds a local service,
+        /// the first one of that type held by an added ExternalDataExchangeService; else null.
+        /// </summary>
+        public object GetService(Type serviceType)
+        {
+            foreach (object service in _services)
+            {
+                if (serviceType.IsInstanceOfType(service))
+                {
+                    return service;
+                }
+            }
+            foreach (object service in _services)
+            {
+                ExternalDataExchangeService exchange = service as ExternalDataExchangeService;
+                if (exchange != null)
+                {
+                    foreach (object local in exchange.Services)
+                    {
+                        if (serviceType.IsInstanceOfType(local))
+                        {
+                            return local;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        public WorkflowInstance GetWorkflow(Guid instanceId)
+        {
+            return new WorkflowInstance(instanceId);
+        }
+    }
+
+    public class WorkflowInstance
+    {
+        internal WorkflowInstance(Guid instanceId)
+        {
+            InstanceId = instanceId;
+        }
+
+        public Guid InstanceId { get; }
+    }
+}
