@@ -58,9 +58,7 @@ namespace MVDataService
                     _workflowRuntime.AddService(_dataExchangeService);
                 }
 
-                // Looks up the connector on the argument's runtime, while it was registered
-                // through the exchange service added to the first stored runtime.
-                MVDataConnector myDataService = (MVDataConnector)workflowRuntime.GetService(typeof(MVDataConnector));
+                MVDataConnector myDataService = (MVDataConnector)_workflowRuntime.GetService(typeof(MVDataConnector));
                 if (myDataService == null)
                 {
                     // Then this is the first workflow that shares the service.

@@ -92,5 +92,15 @@ namespace MVDataService.Tests
             Connector().MVDataUpdate(second);
             Assert.Same(second, service.Read());
         }
+
+        [Fact]
+        public void ReadSeesUpdateAfterRegisteringWithSecondRuntime()
+        {
+            WorkflowMVDataService.CreateDataService(Guid.NewGuid(), Runtime);
+            WorkflowMVDataService service = WorkflowMVDataService.CreateDataService(Guid.NewGuid(), new WorkflowRuntime());
+            DataSet data = new DataSet();
+            Connector().MVDataUpdate(data);
+            Assert.Same(data, service.Read());
+        }
     }
 }
