@@ -3,7 +3,6 @@ using System.Data;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Workflow.Runtime;
-using MVDataService;
 using Xunit;
 
 namespace MVDataService.Tests
