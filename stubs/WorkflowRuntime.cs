@@ -2,6 +2,7 @@
 // example call. It runs no workflows; it holds services and hands them out.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Workflow.Activities;
 
 namespace System.Workflow.Runtime
@@ -21,28 +22,10 @@ namespace System.Workflow.Runtime
         /// </summary>
         public object GetService(Type serviceType)
         {
-            foreach (object service in _services)
-            {
-                if (serviceType.IsInstanceOfType(service))
-                {
-                    return service;
-                }
-            }
-            foreach (object service in _services)
-            {
-                ExternalDataExchangeService exchange = service as ExternalDataExchangeService;
-                if (exchange != null)
-                {
-                    foreach (object local in exchange.Services)
-                    {
-                        if (serviceType.IsInstanceOfType(local))
-                        {
-                            return local;
-                        }
-                    }
-                }
-            }
-            return null;
+            return _services.FirstOrDefault(serviceType.IsInstanceOfType)
+                ?? _services.OfType<ExternalDataExchangeService>()
+                    .SelectMany(exchange => exchange.Services)
+                    .FirstOrDefault(serviceType.IsInstanceOfType);
         }
 
         public WorkflowInstance GetWorkflow(Guid instanceId)
