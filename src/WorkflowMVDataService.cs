@@ -167,7 +167,15 @@ namespace MVDataService
             }
 
             // Get an immutable reference to the workflow runtime and get the workflow instance.
-            _workflowRuntime.GetWorkflow(_instanceID);
+            // A completed or unknown instance makes GetWorkflow throw; that must not stop the host
+            // hearing of the data already stored.
+            try
+            {
+                _workflowRuntime.GetWorkflow(_instanceID);
+            }
+            catch (InvalidOperationException)
+            {
+            }
             // With no subscriber the data stays stored but nobody is told.
             if (MVDataUpdate != null)
             {

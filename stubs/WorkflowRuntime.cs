@@ -28,19 +28,17 @@ namespace System.Workflow.Runtime
                     .FirstOrDefault(serviceType.IsInstanceOfType);
         }
 
+        /// <summary>
+        /// Runs no workflows, so no instance is ever loaded: as for a completed or unknown
+        /// instance, this throws.
+        /// </summary>
         public WorkflowInstance GetWorkflow(Guid instanceId)
         {
-            return new WorkflowInstance(instanceId);
+            throw new InvalidOperationException("Workflow with id \"" + instanceId + "\" is not loaded.");
         }
     }
 
     public class WorkflowInstance
     {
-        internal WorkflowInstance(Guid instanceId)
-        {
-            InstanceId = instanceId;
-        }
-
-        public Guid InstanceId { get; }
     }
 }
